@@ -22,7 +22,7 @@ namespace Petabridge.Cmd.Client
         public static int RunMinera(ActorSystem sys, string[] args)
         {
             string originalTitle = null;
-            var setTitle = true; // not sure how to call this in Xamarin, so testing for now
+            var setTitle = OperatingSystem.IsWindows(); // Console.Title can only be read on Windows
 
             if (setTitle)
             {

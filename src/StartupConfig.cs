@@ -32,7 +32,7 @@ namespace Petabridge.Cmd.Client
         {
             // Set before printing so the banner and the ® sign below are written with Unicode
             // output.
-            Console.OutputEncoding = Encoding.Unicode;
+            Console.OutputEncoding = Encoding.UTF8;
             Console.ForegroundColor = ConsoleColor.Cyan;
             Console.WriteLine(@" ____      _        _          _     _            
 |  _ \ ___| |_ __ _| |__  _ __(_) __| | __ _  ___ 
