@@ -16,8 +16,8 @@ namespace Petabridge.Cmd.Client
     {
         /// <summary>
         /// Runs the client: no arguments or "help" prints usage, one argument opens an interactive
-        /// session, and further arguments are sent as a single command. Returns -1 only when the
-        /// address cannot be parsed.
+        /// session, and further arguments are sent as a single command. Returns -1 when the
+        /// address cannot be parsed or the client cannot start.
         /// </summary>
         public static int RunMinera(ActorSystem sys, string[] args)
         {
@@ -35,6 +35,8 @@ namespace Petabridge.Cmd.Client
                 if (args[0].ToLowerInvariant().Equals("help"))
                 {
                     ShowHelp();
+                    if (setTitle)
+                        Console.Title = originalTitle;
                     return 0;
                 }
 
@@ -102,11 +104,13 @@ namespace Petabridge.Cmd.Client
                     // exit right away.
                     sys.WhenTerminated.Wait();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Any failure after parsing lands here too, not only bad addresses, and the
-                    // method still returns 0.
-                    Console.WriteLine("err: unable to parse [{0}] into valid IP and port. Please check for errors.", args[0]);
+                    // Failures after parsing (actor system, actors, connect) are errors too.
+                    Console.WriteLine("err: [{0}]", ex.Message);
+                    if (setTitle)
+                        Console.Title = originalTitle;
+                    return -1;
                 }
             }
             else
