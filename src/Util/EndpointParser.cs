@@ -12,7 +12,7 @@ namespace Petabridge.Cmd.Util
         public static EndPoint Parse(string address)
         {
             var colon = address.LastIndexOf(':');
-            if (colon > 0 && int.TryParse(address.Substring(colon + 1), out var port) && port >= 1 && port <= 65535)
+            if (colon > 0 && int.TryParse(address.Substring(colon + 1), out var port) && port >= 1 && port <= IPEndPoint.MaxPort)
             {
                 var host = address.Substring(0, colon);
                 switch (Uri.CheckHostName(host))
